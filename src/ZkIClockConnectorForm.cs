@@ -10,7 +10,7 @@ namespace ZkIClockConnectorForm
 {
     public partial class ZkIClockConnectorForm : DeviceConnection
     {
-        public zkemkeeper.CZKEM axCZKEM1 = new zkemkeeper.CZKEM();
+        public Axzkemkeeper.AxCZKEM axCZKEM1;
         private bool _isReleasingMoviments = false;
         public ZkIClockConnectorForm(String idDevice, String name, String location, Int32 password, String ip, Int32 port, Boolean enable, Int32 machineNumber, Boolean timeDevice, Boolean accessDevice, Boolean isAdms, PushServer.PushServer pushServer, String serialNumber, bool deleteMovimentsAfterImport, bool isIntegrated, bool needCardConversion, bool needSentTwoCards, int numberToAddTwoCards, bool useGroups, int addHoursInDaylightSavings, int deviceTimeZone, int valueAddInSummerTime, bool timeAndAccessMovementDefinedInDevice, bool exclusiveTaskDevice, int secondsToIgnoreMovementsFromIntegrationDevice, bool realTimeMovs)
             : base(idDevice, name, location, password, ip, port, enable, machineNumber, timeDevice, accessDevice, isAdms, pushServer, serialNumber, deleteMovimentsAfterImport, isIntegrated, needCardConversion, needSentTwoCards, numberToAddTwoCards, useGroups, addHoursInDaylightSavings, deviceTimeZone, valueAddInSummerTime, timeAndAccessMovementDefinedInDevice, exclusiveTaskDevice, secondsToIgnoreMovementsFromIntegrationDevice, realTimeMovs)
@@ -19,6 +19,9 @@ namespace ZkIClockConnectorForm
             _timeTrackDeviceType = TimeTrackDevicesType.PUSH_LONG_POLL_DEVICE;
             _timerBufferInterval = 30000;
             this._kspIdDevRelations = new Hashtable();
+            ZkIclockConnectorFormObj form = new ZkIclockConnectorFormObj(this);
+            form.SetTimerInterval(_timerBufferInterval);
+            axCZKEM1 = form.ZkIClockBioDevice;
         }
 
         // Check whether the device is reachable; drains realtime log if so.
@@ -977,7 +980,32 @@ namespace ZkIClockConnectorForm
 
         #region Private functions
 
-        
+        private Boolean PerformSetUserInfo(int dwEnrollNumber, string name, string password, int privilege, bool enabled, string RFIDCardnumber, bool hasAccess)
+        {
+            try
+            {
+                axCZKEM1.EnableDevice(this._machineNumber, false);
+                this.axCZKEM1.SetStrCardNumber(RFIDCardnumber);
+                Boolean retorno = this.axCZKEM1.SSR_SetUserInfo(this._machineNumber, dwEnrollNumber.ToString(), name, password, privilege, enabled && hasAccess);
+                this.axCZKEM1.RefreshData(this._machineNumber);
+                axCZKEM1.EnableDevice(this._machineNumber, true);
+                return retorno;
+            }
+            catch
+            {
+                this._lastError = DeviceConnection.LastError.SETUSERINFO;
+                this._lastErrorString = this.GetStringFromLastError();
+                ErrorConnectingDevice(this, new DeviceConnErrorEventArgs(_idDevice, _name, _ip, DateTime.Now, this._lastErrorString));
+                return false;
+            }
+        }
+
+        // The time zone ids, in list order, as the terminal takes them.
+        private String GetZKListFormatedString(ArrayList timeZoneIds)
+        {
+            return String.Join(":", timeZoneIds.ToArray());
+        }
+
 
         private Boolean PerformSetEnrollData(int dwEnrollNumber, int dwBackupNumber, int dwMachinePrivilege, string dwEnrollData, int dwPassword, byte[] templateBytes)
         {
