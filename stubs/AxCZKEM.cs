@@ -16,6 +16,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -101,6 +102,7 @@ namespace Axzkemkeeper
     {
         const int Ok = 0, MissingParameter = 1, DuplicatedKey = 2, Canceled = 3, DataArrayEnd = 4, NotConnected = -1, NotFound = -2, WrongCommKey = -3;
         const int Voices = 12;
+        const string TimeFormat = "yyyy-MM-dd HH:mm:ss";
 
         public event _IZKEMEvents_OnHIDNumEventHandler OnHIDNum;
         public event _IZKEMEvents_OnWriteCardEventHandler OnWriteCard;
@@ -134,7 +136,7 @@ namespace Axzkemkeeper
         public int LastVoice { get; private set; } = -1;
 
         private readonly Queue<Action> _realtime = new Queue<Action>();
-        private int _lastError, _commPassword, _unlockDelay, _logCursor = -1, _userCursor = -1;
+        private int _lastError, _commPassword, _unlockDelay, _logCursor = -1, _userCursor = -1, _callsBeforeLinkLoss = -1;
         private TimeSpan _clockOffset;
         private string _nextCard;
         private TerminalUser _lastReadUser, _enrollUser;
@@ -197,6 +199,12 @@ namespace Axzkemkeeper
         public void SetCommKeyAtMenu(int commKey)
         {
             CommKey = commKey;
+        }
+
+        /// <summary>The network link fails after the given number of further calls, as when a cable is pulled mid-read.</summary>
+        public void LoseLinkAfter(int calls)
+        {
+            _callsBeforeLinkLoss = calls;
         }
         #endregion
 
@@ -428,6 +436,17 @@ namespace Axzkemkeeper
             Log.Clear();
             return true;
         }
+
+        // Deletes the records stamped from startTime to endTime, both "yyyy-MM-dd HH:mm:ss" and inclusive.
+        public bool DeleteAttlogBetweenTheDate(int machineNumber, string startTime, string endTime)
+        {
+            if (!Ready()) return false;
+            DateTime start, end;
+            if (!DateTime.TryParseExact(startTime, TimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out start) || !DateTime.TryParseExact(endTime, TimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out end))
+                return Done(false, MissingParameter);
+            Log.RemoveAll(r => r.Time >= start && r.Time <= end);
+            return true;
+        }
         #endregion
 
         #region Users and templates
@@ -605,6 +624,7 @@ namespace Axzkemkeeper
         // Every terminal call first checks the connection.
         private bool Ready()
         {
+            if (_callsBeforeLinkLoss >= 0 && _callsBeforeLinkLoss-- == 0) Drop();
             return Done(Connected, NotConnected);
         }
 
