@@ -97,7 +97,7 @@ namespace ZkIClockConnectorForm
                     break;
 
                 default:
-                    dataResp = "Impossível identificar resultado -- " + dataResp.ToString();
+                    dataResp = "Impossível identificar resultado -- " + iActionResult.ToString();
                     break;
             }
             EnrollFingerDevice(this, new EnrollFingerEventArgs(_idDevice, _name, _ip, Convert.ToInt32(sEnrollNumber), iFingerIndex, iTemplateLength, dataResp.ToString(), DateTime.Now, iActionResult, string.Empty));
@@ -113,7 +113,7 @@ namespace ZkIClockConnectorForm
 
         private void axCZKEM1_OnHIDNum(int iCardNumber)
         {
-            RFIDCardVerify(this, new RFIDCardVerifyEventArgs(this._idDevice, this._name, this._ip, Convert.ToUInt32(iCardNumber)));
+            RFIDCardVerify(this, new RFIDCardVerifyEventArgs(this._idDevice, this._name, this._ip, unchecked((UInt32)iCardNumber)));
         }
 
         private void axCZKEM1_OnAlarm(int iAlarmType, int iEnrollNumber, int iVerified)
@@ -226,7 +226,7 @@ namespace ZkIClockConnectorForm
                     break;
 
                 default:
-                    dataResp = "Impossível identificar resultado -- " + dataResp.ToString();
+                    dataResp = "Impossível identificar resultado -- " + e.actionResult.ToString();
                     break;
             }
             EnrollFingerDevice(this, new EnrollFingerEventArgs(_idDevice, _name, _ip, e.enrollNumber, e.fingerIndex, e.templateLength, dataResp, DateTime.Now, e.actionResult, string.Empty));
@@ -243,7 +243,7 @@ namespace ZkIClockConnectorForm
 
         public void CtrlBioComm_OnHIDNum(object sender, Axzkemkeeper._IZKEMEvents_OnHIDNumEvent e)
         {
-            RFIDCardVerify(this, new RFIDCardVerifyEventArgs(this._idDevice, this._name, this._ip, Convert.ToUInt32(e.cardNumber)));
+            RFIDCardVerify(this, new RFIDCardVerifyEventArgs(this._idDevice, this._name, this._ip, unchecked((UInt32)e.cardNumber)));
         }
 
         public void CtrlBioComm_OnKeyPress(object sender, Axzkemkeeper._IZKEMEvents_OnKeyPressEvent e)
@@ -399,6 +399,8 @@ namespace ZkIClockConnectorForm
         {
             try
             {
+                if (byPeriod)
+                    return axCZKEM1.DeleteAttlogBetweenTheDate(_machineNumber, startDate.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), endDate.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                 return axCZKEM1.ClearGLog(_machineNumber);
             }
             catch
@@ -436,7 +438,7 @@ namespace ZkIClockConnectorForm
                 DateTime dtTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
                 if (this.ValueAddInSummerTime != 0 && TimeZoneInfo.Local.IsDaylightSavingTime(DateTime.Now))
                     dtTime = dtTime.AddHours(this.ValueAddInSummerTime);
-                dtTime = dtTime.AddHours(timeZoneGMT - utcOffset.Hours); // utilizo o valor enviado no socket como UTC
+                dtTime = dtTime.AddHours(timeZoneGMT) - utcOffset; // utilizo o valor enviado no socket como UTC
 
                 return axCZKEM1.SetDeviceTime2(this._machineNumber, dtTime.Year, dtTime.Month, dtTime.Day, dtTime.Hour, dtTime.Minute, dtTime.Second);
             }
@@ -727,6 +729,12 @@ namespace ZkIClockConnectorForm
                                 LogMessage("error add mov to dataTable: ", ex);
                             }
                         }
+                        else
+                        {
+                            axCZKEM1.GetLastError(ref errorCode);
+                            if (errorCode != (int)ZKErrorResponse.ERROR_DATAARRAY_END)
+                                throw new Exception();
+                        }
 
                         axCZKEM1.GetLastError(ref errorCode);
                     }
@@ -773,8 +781,8 @@ namespace ZkIClockConnectorForm
                 Int32 idwErrorCode = -1;
                 String Cards = String.Empty;
                 Int32 Privilege = -1, Length = 0;
-                axCZKEM1.SSR_GetUserTmpStr(this._machineNumber, dwEnrollNumber.ToString(), dwBackupNumber, out Cards, out Length);
-                tableCards.Rows.Add(idwErrorCode, Cards, Privilege);
+                if (axCZKEM1.SSR_GetUserTmpStr(this._machineNumber, dwEnrollNumber.ToString(), dwBackupNumber, out Cards, out Length))
+                    tableCards.Rows.Add(idwErrorCode, Cards, Privilege);
 
                 return tableCards;
             }
@@ -1108,6 +1116,8 @@ namespace ZkIClockConnectorForm
                         else
                         {
                             this.axCZKEM1.GetLastError(ref errorCode);
+                            if (errorCode != (int)ZKErrorResponse.ERROR_DATAARRAY_END)
+                                throw new Exception();
                         }
                     }
                 }
@@ -1240,7 +1250,7 @@ namespace ZkIClockConnectorForm
         {
             try
             {
-                throw new Exception();
+                return GetGeneralLogData(false, DateTime.Now, DateTime.Now);
             }
             catch
             {
@@ -1262,7 +1272,7 @@ namespace ZkIClockConnectorForm
                 this._lastError = DeviceConnection.LastError.CONNECTCOM;
                 this._lastErrorString = this.GetStringFromLastError();
                 ErrorConnectingDevice(this, new DeviceConnErrorEventArgs(_idDevice, _name, _ip, DateTime.Now, this._lastErrorString));
-                return true;
+                return false;
             }
         }
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Threading.Tasks;
 using AccessUtils;
 using DeviceConnections;
 using Xunit;
@@ -32,6 +33,14 @@ public class ConnectorTests
     private static DataTable Log(Connector connector)
     {
         return connector.GetGeneralLogData(false, DateTime.Now, DateTime.Now);
+    }
+
+    // Runs a read that must end, even when the terminal fails partway through it.
+    private static T Ends<T>(Func<T> read)
+    {
+        Task<T> task = Task.Run(read);
+        Assert.True(task.Wait(10000), "the read did not end");
+        return task.Result;
     }
 
     private static void AssertNear(DateTime expected, object actual)
@@ -97,11 +106,12 @@ public class ConnectorTests
         connector.axCZKEM1.Verify("99", 1, 0, 0);
         connector.axCZKEM1.PlaceFinger(77);
         connector.axCZKEM1.ShowCard(123456);
+        connector.axCZKEM1.ShowCard(unchecked((int)3000000000u));
         connector.CheckConnect();
 
         Assert.Equal(1, notVerified);
         Assert.Equal(new[] { 77 }, scores);
-        Assert.Equal(new uint[] { 123456 }, cards);
+        Assert.Equal(new uint[] { 123456, 3000000000u }, cards);
     }
 
     [Fact]
@@ -146,6 +156,11 @@ public class ConnectorTests
         Assert.True(connector.DeleteEnrollData(2, 12));
         users = connector.GetAllUserInfo();
         Assert.Equal(new object[] { "1", "Ana", "1234", 2, true, "1001", 0 }, Row(Assert.Single(users.Rows.Cast<DataRow>())));
+
+        connector.SetUserInfo(2, "Rui", "", 0, true, "1002", "", "");
+        connector.axCZKEM1.LoseLinkAfter(3); // the list, the first user and its card are read
+        Assert.Null(Ends(() => connector.GetAllUserInfo(false, false, false)));
+        Assert.Equal(new[] { "GETALLUSERINFO" }, _errors);
     }
 
     private static object[] Row(DataRow user)
@@ -180,11 +195,22 @@ public class ConnectorTests
         AssertNear(DateTime.Now, log.Rows[0]["Date"]);
 
         DataTable newRecords = connector.GetNewRecords();
-        Assert.Equal(new[] { "CONNECTCOM" }, _errors);
+        Assert.Empty(_errors);
         Assert.Equal(log.Rows.Cast<DataRow>().Select(r => r.ItemArray), newRecords.Rows.Cast<DataRow>().Select(r => r.ItemArray));
 
+        DateTime yesterday = DateTime.Today.AddDays(-1);
+        connector.axCZKEM1.SetDeviceTime2(1, yesterday.Year, yesterday.Month, yesterday.Day, 10, 0, 0);
+        connector.axCZKEM1.Verify("1", 1, 0, 0);
+        Assert.True(connector.ClearLog(true, yesterday, yesterday.AddHours(12)));
+        Assert.Equal(log.Rows.Cast<DataRow>().Select(r => r.ItemArray), Log(connector).Rows.Cast<DataRow>().Select(r => r.ItemArray));
         Assert.True(connector.ClearLog(false, DateTime.Now, DateTime.Now));
         Assert.Empty(Log(connector).Rows);
+
+        connector.axCZKEM1.Verify("1", 1, 0, 0);
+        connector.axCZKEM1.Verify("1", 1, 0, 0);
+        connector.axCZKEM1.LoseLinkAfter(3); // the log is opened twice and its first record read
+        Assert.Null(Ends(() => Log(connector)));
+        Assert.Equal(new[] { "GETGENERALLOGDATA" }, _errors);
     }
 
     [Fact]
@@ -199,7 +225,7 @@ public class ConnectorTests
         connector.axCZKEM1.Verify("1", 1, 0, 0);
 
         DataTable log = Log(connector);
-        AssertNear(DateTime.Now.AddHours(3 - TimeZoneInfo.Local.BaseUtcOffset.Hours), log.Rows[0]["Date"]);
+        AssertNear(DateTime.Now.AddHours(3) - TimeZoneInfo.Local.BaseUtcOffset, log.Rows[0]["Date"]);
         AssertNear(DateTime.Now, log.Rows[1]["Date"]);
     }
 
