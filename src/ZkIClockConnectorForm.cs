@@ -584,9 +584,9 @@ namespace ZkIClockConnectorForm
         {
             try
             {
-                String vFirmware = String.Empty;
-                axCZKEM1.GetProductCode(_machineNumber, out vFirmware);
-                return vFirmware;
+                String vProductCode = String.Empty;
+                axCZKEM1.GetProductCode(_machineNumber, out vProductCode);
+                return vProductCode;
             }
             catch
             {
@@ -706,11 +706,11 @@ namespace ZkIClockConnectorForm
                         Int32 idwHour = -1;
                         Int32 idwMinute = -1;
                         Int32 idwSecond = -1;
-                        String idwWorkCode = "0";
-                        Int32 iGLCount = -1;
-                        if (axCZKEM1.SSR_GetGeneralLogData(_machineNumber, out sdwEnrollNumber, out idwVerifyMode, out idwInOutMode, out idwYear, out idwMonth, out idwDay, out idwHour, out idwMinute, out idwSecond, ref iGLCount))
+                        String sWorkCode = "0";
+                        Int32 idwWorkCode = -1;
+                        if (axCZKEM1.SSR_GetGeneralLogData(_machineNumber, out sdwEnrollNumber, out idwVerifyMode, out idwInOutMode, out idwYear, out idwMonth, out idwDay, out idwHour, out idwMinute, out idwSecond, ref idwWorkCode))
                         {
-                            idwWorkCode = iGLCount.ToString();
+                            sWorkCode = idwWorkCode.ToString();
                             DateTime dtLog = DateTime.MinValue;
                             try
                             {
@@ -719,10 +719,10 @@ namespace ZkIClockConnectorForm
                             catch (Exception) { }
                             if (this.AddHoursInDaylightSavings != 0 && TimeZoneInfo.Local.IsDaylightSavingTime(dtLog))
                                 dtLog = dtLog.AddHours(this.AddHoursInDaylightSavings);
-                            if (idwWorkCode == "") idwWorkCode = "0";
+                            if (sWorkCode == "") sWorkCode = "0";
                             try
                             {
-                                logTable.Rows.Add(sdwEnrollNumber.ToString(), idwVerifyMode, idwInOutMode, idwWorkCode, dtLog, "-1", -1);
+                                logTable.Rows.Add(sdwEnrollNumber.ToString(), idwVerifyMode, idwInOutMode, sWorkCode, dtLog, "-1", -1);
                             }
                             catch (Exception ex)
                             {
@@ -777,14 +777,14 @@ namespace ZkIClockConnectorForm
         {
             try
             {
-                DataTable tableCards = AccessUtils.AccessUtils.GenerateFingerStrTable();
+                DataTable fingerStrTable = AccessUtils.AccessUtils.GenerateFingerStrTable();
                 Int32 idwErrorCode = -1;
-                String Cards = String.Empty;
+                String TmpData = String.Empty;
                 Int32 Privilege = -1, Length = 0;
-                if (axCZKEM1.SSR_GetUserTmpStr(this._machineNumber, dwEnrollNumber.ToString(), dwBackupNumber, out Cards, out Length))
-                    tableCards.Rows.Add(idwErrorCode, Cards, Privilege);
+                if (axCZKEM1.SSR_GetUserTmpStr(this._machineNumber, dwEnrollNumber.ToString(), dwBackupNumber, out TmpData, out Length))
+                    fingerStrTable.Rows.Add(idwErrorCode, TmpData, Privilege);
 
-                return tableCards;
+                return fingerStrTable;
             }
             catch
             {
@@ -1100,10 +1100,10 @@ namespace ZkIClockConnectorForm
                                 #region GetFingerPrints
                                 String TmpData = String.Empty;
                                 int TmpLength = -1;
-                                int idtwMajorVer = 1;
+                                int idwMajorVer = 1;
                                 for (int idwFingerIndex = 0; idwFingerIndex < (int)FingerIndex.NONE; idwFingerIndex++)
                                 {
-                                    if (this.axCZKEM1.GetUserTmpExStr(this._machineNumber, dwEnrollNumber, idwFingerIndex, out idtwMajorVer, out TmpData, out TmpLength))
+                                    if (this.axCZKEM1.GetUserTmpExStr(this._machineNumber, dwEnrollNumber, idwFingerIndex, out idwMajorVer, out TmpData, out TmpLength))
                                     {
                                         fingerTable.Rows.Add(idwFingerIndex, TmpData, TmpLength, new Byte[0]);
                                     }
