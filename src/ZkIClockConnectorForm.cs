@@ -100,7 +100,7 @@ namespace ZkIClockConnectorForm
                     dataResp = "Impossível identificar resultado -- " + iActionResult.ToString();
                     break;
             }
-            EnrollFingerDevice(this, new EnrollFingerEventArgs(_idDevice, _name, _ip, Convert.ToInt32(sEnrollNumber), iFingerIndex, iTemplateLength, dataResp.ToString(), DateTime.Now, iActionResult, string.Empty));
+            EnrollFingerDevice(this, new EnrollFingerEventArgs(_idDevice, _name, _ip, Convert.ToInt32(sEnrollNumber), iFingerIndex, iTemplateLength, dataResp, DateTime.Now, iActionResult, string.Empty));
         }
 
         private void axCZKEM1_OnDeleteTemplate(int iEnrollNumber, int iFingerIndex)
@@ -722,7 +722,7 @@ namespace ZkIClockConnectorForm
                             if (sWorkCode == "") sWorkCode = "0";
                             try
                             {
-                                logTable.Rows.Add(sdwEnrollNumber.ToString(), idwVerifyMode, idwInOutMode, sWorkCode, dtLog, "-1", -1);
+                                logTable.Rows.Add(sdwEnrollNumber, idwVerifyMode, idwInOutMode, sWorkCode, dtLog, "-1", -1);
                             }
                             catch (Exception ex)
                             {
@@ -1111,7 +1111,7 @@ namespace ZkIClockConnectorForm
                                 #endregion
                             }
                             this.axCZKEM1.GetStrCardNumber(out RFIDCardnumber);
-                            userInfoTable.Rows.Add(dwEnrollNumber.ToString(), name, Passwd, privilege, enabled, RFIDCardnumber, fingerTable, true, 0, new DataTable(), new DataTable());
+                            userInfoTable.Rows.Add(dwEnrollNumber, name, Passwd, privilege, enabled, RFIDCardnumber, fingerTable, true, 0, new DataTable(), new DataTable());
                         }
                         else
                         {
