@@ -132,7 +132,7 @@ namespace ZkIClockConnectorForm
         {
         }
         #endregion
-        #region CZKEM events2
+        #region CtrlBioComm events
 
         public void CtrlBioComm_OnAlarm(object sender, Axzkemkeeper._IZKEMEvents_OnAlarmEvent e)
         {
@@ -431,7 +431,7 @@ namespace ZkIClockConnectorForm
         {
             try
             {
-                if (timeZoneGMT > 12 || timeZoneGMT < -12) // ignoro valor de zona caso seja invlido
+                if (timeZoneGMT > 12 || timeZoneGMT < -12) // ignoro valor de zona caso seja inválido
                     return this.axCZKEM1.SetDeviceTime(this._machineNumber);
 
                 TimeSpan utcOffset = TimeZoneInfo.Local.BaseUtcOffset;
